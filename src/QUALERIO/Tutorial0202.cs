@@ -1,0 +1,38 @@
+using System.Collections;
+using UnityEngine;
+
+namespace QUALERIO
+{
+    /// <summary>
+    /// Level tutorial that waits 0.7 seconds of game time, then until the "0202" UI is current,
+    /// then exits.
+    /// </summary>
+    public class Tutorial0202 : TutorialBase
+    {
+        public Tutorial0202() : base("0202") { }
+
+        public override void Start()
+        {
+            base.Start();
+            _mainCont = Continuation.Start(Main());
+        }
+
+        public override void Exit()
+        {
+            base.Exit();
+        }
+
+        IEnumerator Main()
+        {
+            yield return Continuation.WaitForNextContinuation(Task());
+            Exit();
+        }
+
+        IEnumerator Task()
+        {
+            // The delay runs on the game timer, so it follows that timer rather than real time.
+            yield return Continuation.WaitForSeconds(0.7f,GameTimerManager.Instance.Mgr);
+            yield return Continuation.WaitForNextContinuation(WaitForUI("0202"));
+        }
+    }
+}
