@@ -1,0 +1,7 @@
+/// <summary>
+/// Shape of a block's colliders.
+/// </summary>
+public enum DynamicShape
+{
+    Box
+}
