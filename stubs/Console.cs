@@ -99,8 +99,8 @@ namespace UnityEngine
             var data = new PointerEventData { position = At(go.transform.position).position };
             var down = Up<IPointerDownHandler>(go);
             if (down != null) Guard(() => down.OnPointerDown(data));
-            var button = Up<Button>(go);
-            var toggle = Up<Toggle>(go);
+            var button = Up<Button>(go) ?? go.GetComponentInChildren<Button>();
+            var toggle = Up<Toggle>(go) ?? go.GetComponentInChildren<Toggle>();
             if (On(button) && button.interactable) Guard(() => button.onClick.Invoke());
             else if (On(toggle) && toggle.interactable) Guard(() => toggle.isOn = !toggle.isOn);
             var g = At(go.transform.position);
