@@ -39,7 +39,7 @@ namespace UnityEngine
             switch (cmd)
             {
                 case "wait": Engine.RunSeconds(Number(words[1])); return;
-                case "look": Console.Write(Look()); Engine.RunFrame(); return;
+                case "look": Engine.RunFrame(); Console.Write(Look()); return;
                 case "quit": Application.Quit(); return;
                 case "key":
                     Input.keysDown.Add((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
