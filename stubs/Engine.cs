@@ -306,8 +306,8 @@ namespace UnityEngine
             frame++;
             RunStarts();
             Each("FixedUpdate");
-            Physics2D.Step();
             fixedCount++;
+            Physics2D.Step();
             StepWaiting(c => c.wait is WaitForFixedUpdate && c.waitFixed < fixedCount);
             RunStarts();
             Each("Update");

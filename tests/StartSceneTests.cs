@@ -8,7 +8,7 @@ public class StartSceneTests
 {
     static LevelBtn Slot(int i) { return World.Find("LevelContent").transform.GetChild(i).GetComponent<LevelBtn>(); }
 
-    static void OpenSelect(string progress = null)
+    public static void OpenSelect(string progress = null)
     {
         var data = World.Start(null);
         if (progress != null) PlayerPrefs.SetString("unityLast", progress);
