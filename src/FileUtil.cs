@@ -50,6 +50,7 @@ public class FileUtil
             writer.Close();
             stream.Close();
         }
+        logIndex++;
     }
 
 }
