@@ -92,11 +92,11 @@ namespace UnityEngine
 
         static bool On(Behaviour b) { return b != null && b.isActiveAndEnabled; }
 
-        public static void Tap(GameObject go)
+        static void Tap(GameObject go)
         {
             var raycaster = Up<GraphicRaycaster>(go);
             if (raycaster != null && !raycaster.enabled) { Console.WriteLine("(the canvas takes no taps now)"); Engine.RunFrame(); return; }
-            var data = new PointerEventData { position = At(go.transform.position).position };
+            var data = new PointerEventData();
             var down = Up<IPointerDownHandler>(go);
             if (down != null) Guard(() => down.OnPointerDown(data));
             var button = Up<Button>(go) ?? go.GetComponentInChildren<Button>();
@@ -113,7 +113,7 @@ namespace UnityEngine
             Engine.RunFrame();
         }
 
-        public static void Drag(GameObject go, float x, float y)
+        static void Drag(GameObject go, float x, float y)
         {
             var start = go.transform.position;
             var touch = go.GetComponent<QuickTouch>();

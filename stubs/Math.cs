@@ -21,7 +21,6 @@ namespace UnityEngine
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
         public override bool Equals(object o) { return o is Vector2 && this == (Vector2)o; }
         public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2; }
-        public override string ToString() { return string.Format("({0:0.0}, {1:0.0})", x, y); }
     }
 
     public struct Vector3
@@ -129,8 +128,6 @@ namespace UnityEngine
             return new Matrix4x4 { cx = q * new Vector3(s.x, 0, 0), cy = q * new Vector3(0, s.y, 0), cz = q * new Vector3(0, 0, s.z), t = pos };
         }
 
-        public Vector3 MultiplyPoint(Vector3 p) { return cx * p.x + cy * p.y + cz * p.z + t; }
-
         public static Vector4 operator *(Matrix4x4 m, Vector4 v)
         {
             Vector3 r = m.cx * v.x + m.cy * v.y + m.cz * v.z + m.t * v.w;
@@ -161,7 +158,6 @@ namespace UnityEngine
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
         public bool Contains(Vector2 p) { return p.x >= x && p.x < x + width && p.y >= y && p.y < y + height; }
-        public override string ToString() { return string.Format("(x:{0:0.00}, y:{1:0.00}, width:{2:0.00}, height:{3:0.00})", x, y, width, height); }
     }
 
     public struct Color
@@ -188,7 +184,6 @@ namespace UnityEngine
         public static float Sin(float v) { return (float)Math.Sin(v); }
         public static int Max(int a, int b) { return Math.Max(a, b); }
         public static float Max(float a, float b) { return Math.Max(a, b); }
-        public static float Min(float a, float b) { return Math.Min(a, b); }
     }
 
     public static class Random

@@ -189,7 +189,7 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return _enabled && go.activeInHierarchy; } }
+        internal bool isActiveAndEnabled { get { return _enabled && go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -202,11 +202,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine c)
         {
             if (c != null) Engine.StopCoroutine(c);
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (var c in coroutines.ToArray()) Engine.StopCoroutine(c);
         }
     }
 

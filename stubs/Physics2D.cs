@@ -45,8 +45,7 @@ namespace UnityEngine
     public class Collision2D
     {
         public ContactPoint2D[] contacts { get; internal set; }
-        public Collider2D collider { get; internal set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
+        internal Collider2D collider { get; set; }
     }
 
     public class Collider2D : Behaviour
@@ -55,7 +54,7 @@ namespace UnityEngine
 
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
-        public Rigidbody2D attachedRigidbody
+        internal Rigidbody2D attachedRigidbody
         {
             get
             {
@@ -128,12 +127,12 @@ namespace UnityEngine
     public class SpringJoint2D : Joint2D
     {
         public bool autoConfigureDistance = true;
-        public float dampingRatio, frequency, distance = 1;
+        public float dampingRatio, frequency;
     }
 
     public static class Physics2D
     {
-        public const float gravity = -9.81f;
+        internal const float gravity = -9.81f;
         internal static readonly HashSet<Tuple<Collider2D, Collider2D>> touching = new HashSet<Tuple<Collider2D, Collider2D>>();
 
         internal static List<Collider2D> Colliders()

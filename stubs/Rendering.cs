@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float orthographicSize = 7;
+        internal float orthographicSize = 7;
         public Rect rect = new Rect(0, 0, 1, 1);
         public RenderTexture targetTexture;
 
@@ -55,12 +55,7 @@ namespace UnityEngine
         }
     }
 
-    public class Renderer : Component
-    {
-        public bool enabled = true;
-    }
-
-    public class SpriteRenderer : Renderer
+    public class SpriteRenderer : Component
     {
         public Sprite sprite;
         public Color color = Color.white;
@@ -69,12 +64,11 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
+        internal Texture2D texture;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = "Sprite" };
+            return new Sprite { texture = texture, name = "Sprite" };
         }
     }
 
@@ -85,7 +79,7 @@ namespace UnityEngine
         public bool SetPass(int pass) { return true; }
     }
 
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+    public enum TextureFormat { RGB24 = 3 }
 
     public class Texture : Object
     {
@@ -204,13 +198,13 @@ namespace UnityEngine
 
     public class Animation : Behaviour
     {
-        public bool isPlaying { get; private set; }
+        internal bool isPlaying;
         public void Play() { isPlaying = true; }
     }
 
     public class Animator : Behaviour
     {
-        public string playedState { get; private set; }
+        internal string playedState;
         public void Play(string stateName, int layer, float normalizedTime) { playedState = stateName; }
     }
 
@@ -218,7 +212,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1;
-        public bool isPlaying { get; private set; }
+        internal bool isPlaying;
         public void Play() { isPlaying = true; }
     }
 }

@@ -12,7 +12,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
@@ -27,7 +27,6 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static void LoadScene(string name) { Engine.LoadSceneLater(name); }
         public static AsyncOperation LoadSceneAsync(string name) { Engine.LoadSceneLater(name); return new AsyncOperation(); }
-        public static Scene GetActiveScene() { return Engine.activeScene; }
         internal static void RaiseLoaded(Scene s) { if (sceneLoaded != null) sceneLoaded(s, LoadSceneMode.Single); }
         internal static void Clear() { sceneLoaded = null; }
     }

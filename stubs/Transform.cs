@@ -15,7 +15,7 @@ namespace UnityEngine
 
         public Transform parent { get { return parentValue; } set { SetParent(value, true); } }
 
-        public Transform root { get { return parentValue == null ? this : parentValue.root; } }
+        internal Transform root { get { return parentValue == null ? this : parentValue.root; } }
 
         public void SetParent(Transform p, bool worldPositionStays = true)
         {
@@ -90,7 +90,7 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta = new Vector2(100, 100);
+        internal Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }

@@ -5,11 +5,9 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-    public class Tweener { }
-
     public static class ShortcutExtensions
     {
-        public static Tweener DOFade(this Text target, float endValue, float duration)
+        public static void DOFade(this Text target, float endValue, float duration)
         {
             float start = target.color.a, elapsed = 0;
             Engine.tickers.Add(() =>
@@ -21,7 +19,6 @@ namespace DG.Tweening
                 target.color = c;
                 return elapsed < duration;
             });
-            return new Tweener();
         }
     }
 }

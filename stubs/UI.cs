@@ -52,10 +52,7 @@ namespace UnityEngine.EventSystems
         void OnPointerUp(PointerEventData eventData);
     }
 
-    public class PointerEventData
-    {
-        public Vector2 position;
-    }
+    public class PointerEventData { }
 
     public abstract class UIBehaviour : MonoBehaviour
     {

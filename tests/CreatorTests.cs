@@ -87,7 +87,7 @@ public class CreatorTests
     {
         MakeLevel();
         World.Run("tap Test");
-        Assert.Equal("Creator_test", SceneManager.GetActiveScene().name);
+        Assert.Equal("Creator_test", Engine.activeScene.name);
         var block = World.Find("HangBlockPlace").transform.GetChild(0);
         Assert.Equal(5, block.position.y, 2);
         World.Run("drag block_4(Clone) 0 3", "wait 2", "tap Link");
@@ -101,7 +101,7 @@ public class CreatorTests
         World.Run("wait 1");
         Assert.Equal(Color.white, sprite.color);
         World.Run("tap Back");
-        Assert.Equal("Creator", SceneManager.GetActiveScene().name);
+        Assert.Equal("Creator", Engine.activeScene.name);
         Assert.Equal(4, Placed.childCount);
         Assert.Equal("0103", World.Get<InputField>("LevelID").text);
     }

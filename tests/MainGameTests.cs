@@ -148,7 +148,7 @@ public class MainGameTests
         Assert.Equal(5, Block("block_1").transform.position.y, 2);
         Assert.Empty(GameManager.I.sleepingTestGroup);
         World.Run("tap ExitBtn");
-        Assert.Equal("Start", SceneManager.GetActiveScene().name);
+        Assert.Equal("Start", Engine.activeScene.name);
         World.Run("wait 1.1", "tap FuncBtn");
         Assert.True(World.Find("FuncGroup").activeSelf);
         World.Run("tap FuncBtn");

@@ -51,14 +51,14 @@ public class StartSceneTests
         locked.OnPointerUp(null);
         Assert.Equal("Unlock", locked.bg.sprite.name);
         World.Run("tap LevelBtn(Clone) 2", "wait 1");
-        Assert.Equal("Start", SceneManager.GetActiveScene().name);
+        Assert.Equal("Start", Engine.activeScene.name);
 
         World.Run("tap LevelBtn(Clone)");
         Assert.NotNull(World.Find("UILoading(Clone)"));
         World.Run("wait 0.4");
-        Assert.Equal("Start", SceneManager.GetActiveScene().name);
+        Assert.Equal("Start", Engine.activeScene.name);
         World.Run("wait 0.2");
-        Assert.Equal("MainGame", SceneManager.GetActiveScene().name);
+        Assert.Equal("MainGame", Engine.activeScene.name);
         Assert.Equal("101", WorkFlow.I.LevelCache);
     }
 
