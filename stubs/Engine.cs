@@ -30,7 +30,7 @@ namespace UnityEngine
         public static void RegisterPrefab(string path, Func<GameObject> builder) { prefabBuilders[path] = builder; }
 
         /// <summary>Builds a prefab: objects made here belong to no scene and never run the life cycle.</summary>
-        public static GameObject BuildPrefab(Func<GameObject> builder)
+        internal static GameObject BuildPrefab(Func<GameObject> builder)
         {
             bool was = buildingPrefab;
             buildingPrefab = true;
