@@ -15,9 +15,9 @@ namespace HedgehogTeam.EasyTouch
     {
         public enum DoubleTapDetection { BySystem, ByTime }
 
-        public static bool enable2FingersGesture = true;
-        public static float longTapTime = 1, doubleTapTime = 0.3f;
-        public static DoubleTapDetection doubleTapDetection;
+        internal static bool enable2FingersGesture = true;
+        internal static float longTapTime = 1, doubleTapTime = 0.3f;
+        internal static DoubleTapDetection doubleTapDetection;
 
         public static void SetEnable2FingersGesture(bool enable) { enable2FingersGesture = enable; }
         public static void SetLongTapTime(float time) { longTapTime = time; }

@@ -24,8 +24,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public static implicit operator bool(Object o) { return !IsNull(o); }
 
-        public override string ToString() { return name + " (" + GetType().Name + ")"; }
-
         public static void Destroy(Object o) { Engine.DestroyLater(o); }
         public static void DestroyObject(Object o) { Destroy(o); }
         public static void DestroyImmediate(Object o) { Engine.DestroyNow(o); }
@@ -133,7 +131,7 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : default(T);
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = true)
+        public T[] GetComponentsInChildren<T>()
         {
             var list = new List<T>();
             Collect(transform, list);

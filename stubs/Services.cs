@@ -182,7 +182,7 @@ namespace UnityEngine
         public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options); }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error = 0, Warning = 2, Log = 3 }
 
     public static class Application
     {
@@ -232,7 +232,7 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; }
     }
 
-    public enum KeyCode { None = 0, Delete = 127 }
+    public enum KeyCode { Delete = 127 }
 
     public static class Input
     {
