@@ -138,6 +138,7 @@ using System;
 			return;
 		}
 		Destroy (selectionObj.gameObject);
+		isChangeAnyThing = true;
 		selectionGameItemData = null;
 	}
 

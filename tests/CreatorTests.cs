@@ -86,8 +86,9 @@ public class CreatorTests
     public void TestPlaysTheLevelBlinksALinkAndGoesBack()
     {
         MakeLevel();
-        World.Run("tap Test");
+        World.Run("tap floor(Clone)", "key Delete", "tap Test");
         Assert.Equal("Creator_test", Engine.activeScene.name);
+        Assert.Null(World.Find("floor(Clone)"));
         var block = World.Find("HangBlockPlace").transform.GetChild(0);
         Assert.Equal(5, block.position.y, 2);
         World.Run("drag block_4(Clone) 0 3", "wait 2", "tap Link");
@@ -102,7 +103,7 @@ public class CreatorTests
         Assert.Equal(Color.white, sprite.color);
         World.Run("tap Back");
         Assert.Equal("Creator", Engine.activeScene.name);
-        Assert.Equal(4, Placed.childCount);
+        Assert.Equal(3, Placed.childCount);
         Assert.Equal("0103", World.Get<InputField>("LevelID").text);
     }
 

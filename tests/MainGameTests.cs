@@ -81,6 +81,8 @@ public class MainGameTests
         World.Run("drag block_1(Clone) 5 4");
         Assert.Equal(5, block.transform.position.y, 2);
         Assert.Empty(gm.sleepingTestGroup);
+        World.Run("drag block_1(Clone) -14 6", "wait 1");
+        Assert.Equal(5, block.transform.position.y, 2);
 
         World.Run("drag block_1(Clone) -9 4");
         var rb = block.GetComponent<Rigidbody2D>();

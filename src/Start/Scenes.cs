@@ -87,7 +87,7 @@ public static class Scenes
         gm.bgContain.gameObject.AddComponent<SpriteRenderer>();
         gm.revertAreaTip = Build.Sprite("RevertAreaTip", null, "Texture/MainGame/revert", -14, 6).gameObject;
         gm.revertAreaTip.SetActive(false);
-        gm.revertArea = Build.Box(Build.Obj("RevertArea", null, -14, 6), 2, 2, true);
+        gm.revertArea = Build.Box(Build.Obj("RevertArea", null, -14, 6), 2, 2);
         gm.dragFlagRed = Build.Sprite("DragFlagRed", null, "Texture/MainGame/flag_red", 0, -6.5f).transform;
         gm.dragFlagBlue = Build.Sprite("DragFlagBlue", null, "Texture/MainGame/flag_blue", 0, -6.5f).transform;
         gm.magpie = Build.Sprite("Magpie", null, "Texture/MainGame/magpie").transform;
