@@ -32,7 +32,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs one command: NAME is the longest run of words that names an active object.</summary>
-        public static void Execute(string line)
+        internal static void Execute(string line)
         {
             var words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             string cmd = words[0];
@@ -137,7 +137,7 @@ namespace UnityEngine
         }
 
         /// <summary>The active objects as an indented tree.</summary>
-        public static string Look()
+        internal static string Look()
         {
             var sb = new StringBuilder();
             foreach (var root in Engine.roots.ToArray())

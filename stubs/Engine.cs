@@ -53,7 +53,7 @@ namespace UnityEngine
         }
 
         /// <summary>The screen's size in pixels, 1920x1080 unless set.</summary>
-        public static void SetScreenSize(int width, int height)
+        internal static void SetScreenSize(int width, int height)
         {
             Screen.widthValue = width;
             Screen.heightValue = height;
@@ -301,7 +301,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs one frame of 0.02 s game time.</summary>
-        public static void RunFrame()
+        internal static void RunFrame()
         {
             frame++;
             RunStarts();
@@ -333,7 +333,7 @@ namespace UnityEngine
             }
         }
 
-        public static void RunSeconds(float seconds)
+        internal static void RunSeconds(float seconds)
         {
             int frames = (int)Math.Round(seconds / Time.deltaTime);
             for (int i = 0; i < Math.Max(1, frames) && !quit; i++) RunFrame();

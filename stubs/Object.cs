@@ -79,7 +79,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelfValue; } }
 
-        public bool activeInHierarchy
+        internal bool activeInHierarchy
         {
             get
             {

@@ -38,7 +38,7 @@ namespace UnityEngine
         public Quaternion localRotation { get { return lrot; } set { lrot = value.normalized; } }
         public Vector3 localScale { get { return lscale; } set { lscale = value; } }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return parentValue == null ? lscale : Vector3.Scale(parentValue.lossyScale, lscale); }
         }
@@ -58,7 +58,7 @@ namespace UnityEngine
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return lrot.eulerAngles; } set { lrot = Quaternion.Euler(value); } }
 
-        public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+        internal Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {

@@ -188,7 +188,7 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
-            public OptionData(string text) { this.text = text; }
+            internal OptionData(string text) { this.text = text; }
         }
 
         public class DropdownEvent : UnityEvent<int> { }
