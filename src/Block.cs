@@ -130,9 +130,8 @@ public class Block : c2d_GameObj
         float force = Mathf.Lerp(40, 80, Mathf.Abs(x) / 6f);
 
         lineForHang.transform.eulerAngles = new Vector3(0, 0, x);
-        // Force is always between 40 and 80, so its sign is always positive and the push is always
-        // to the line's right.
-        lineForHang.push(force * Mathf.Sign(force));
+        // The push takes the tilt's sign, so the line is pushed the way it leans.
+        lineForHang.push(force * Mathf.Sign(x));
     }
 
     /// <summary>
@@ -301,9 +300,9 @@ public class Block : c2d_GameObj
         int overLapCount = 0;
         foreach (var c in _dynamicColliderList)
         {
-            // Counts overlaps only against colliders in the in-game list, with an empty filter
-            // that accepts all layers.
-            overLapCount += c.OverlapCollider(new ContactFilter2D(), GameManager.I.c2dInGame.ToArray());
+            // Counts overlaps with every solid collider, placed objects and the revert area alike,
+            // with an empty filter that accepts all layers.
+            overLapCount += c.OverlapCollider(new ContactFilter2D(), new List<Collider2D>());
         }
         return overLapCount > 0;
     }
@@ -312,15 +311,16 @@ public class Block : c2d_GameObj
     {
         int overLapCount = 0;
 
-        // Only one result slot is kept, so the test is true only when the first overlap found is
-        // the revert area.
-        Collider2D[] c2ds = new Collider2D[1];
+        // Every overlap of each collider is kept, so the revert area is found beside other objects
+        // too.
+        List<Collider2D> c2ds = new List<Collider2D>();
 
         foreach (var c in _dynamicColliderList)
         {
             overLapCount += c.OverlapCollider(new ContactFilter2D(), c2ds);
+            if (c2ds.Contains(GameManager.I.revertArea)) return true;
         }
-        return c2ds[0] == GameManager.I.revertArea;
+        return false;
     }
 
     void QuickEnabel(bool enable)

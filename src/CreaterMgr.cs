@@ -76,6 +76,7 @@ using System;
 
 	void Awake ()
 	{
+		Application.logMessageReceived -= FileUtil.HandleLog;
 		Application.logMessageReceived += FileUtil.HandleLog;
 		I = this;
 
@@ -267,9 +268,9 @@ using System;
 		case "angle":
 			AttrObject.GetComponent<Creater_InputField>().inputField.onValueChanged.AddListener(
 				delegate(string text) {
-					// Runs on every edit, so the text must already be a whole number and a block
+					// Runs on every edit; text that is not yet a whole number is skipped, and a block
 					// must be selected.
-					int angle = int.Parse(text);
+					if (!int.TryParse(text, out int angle)) return;
 					selectionObj.transform.eulerAngles =new Vector3(0,0,angle);
 				});
 			break;
@@ -288,9 +289,11 @@ using System;
 			var distance = AttrObject.GetComponent<Creater_InputField>().inputField;
 			distance.onValueChanged.AddListener(
 				delegate(string s) {
-					// The selected block must have a child named "move".
+					// Text that is not yet a number is skipped. The selected block must have a child
+					// named "move".
+					if (!float.TryParse(s, out float y)) return;
 					var child = selectionObj.transform.Find("move");
-					child.localPosition = new Vector3(child.localPosition.x,float.Parse(s) , child.localPosition.z);
+					child.localPosition = new Vector3(child.localPosition.x,y , child.localPosition.z);
 					
 				});
 			break;

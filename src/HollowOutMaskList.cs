@@ -36,7 +36,7 @@ public class HollowOutMaskList : MaskableGraphic, ICanvasRaycastFilter
         if (!_canRefresh) return;
         _canRefresh = false;
 
-        if (_targets == null)
+        if (_targets == null || _targets.Count == 0)
         {
             _SetTarget(Vector3.zero, Vector3.zero);
             SetAllDirty();
@@ -48,6 +48,8 @@ public class HollowOutMaskList : MaskableGraphic, ICanvasRaycastFilter
             // Bounds are in this mask's local space, the space the vertices use.
             var bounds = RectTransformUtility.CalculateRelativeRectTransformBounds(_cacheTrans, item);
             _SetTarget(bounds.min, bounds.max);
+            // The hole stays over the first target, where touches pass.
+            break;
         }
     }
 

@@ -58,7 +58,7 @@ public class Ice_ForceBreak : Zhangaiwu
                 GameObject spgo_suipian = Instantiate(suipian);
                 spgo_suipian.transform.position = transform.Find("image").position + Vector3.forward;
 
-                OnJoint2DBreak();
+                OnJointBreak2D(joint);
             }
         }
     }

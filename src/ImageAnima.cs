@@ -47,9 +47,9 @@ public class ImageAnima : MonoBehaviour
 			if (index != begin + (int)((Time.time - beginTime) * framePreSecond)) {
 				index = begin + (int)((Time.time - beginTime) * framePreSecond);
 				var newSprite = image.sprite;
-				// Keeps drawing until the name differs from the current one; with one sprite this
-				// never ends.
-				while(newSprite.name==image.sprite.name)
+				// Keeps drawing until the name differs from the current one, while another name
+				// is there to draw.
+				while(newSprite.name==image.sprite.name && spriteList.Exists(s => s.name != image.sprite.name))
 					newSprite = spriteList [Random.Range (0, spriteList.Count)];//防止重复
 				image.sprite = newSprite;
 			}

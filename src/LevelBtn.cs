@@ -44,6 +44,7 @@ public class LevelBtn : MonoBehaviour ,IPointerDownHandler ,IPointerUpHandler
         {
             PlayToNextCharpt(Index,levelname);
         }
+        lastIndex = Index;
     }
 
     void Set(int Index,int levelname)

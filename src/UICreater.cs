@@ -206,9 +206,9 @@ public class UICreater : MonoBehaviour
                                     break;
                             }
                         }
-                        finally
+                        catch (System.FormatException)
                         {
-
+                            // Text that is not yet a number, such as a lone minus, is not stored.
                         }
                     });
 

@@ -190,8 +190,8 @@ public class UIMainGame : MonoBehaviour
 
     public void ShowFailUI()
     {
-        failUI.GetComponentInChildren<Animator>().Play(string.Empty, -1, 0);
         failUI.SetActive(true);
+        failUI.GetComponentInChildren<Animator>().Play(string.Empty, -1, 0);
 
     }
 }

@@ -75,13 +75,13 @@ public class UITutorial : MonoBehaviour
     Text FindTextComponent(string goName)
     {
         // The path is root/id/goName, so each tutorial panel must be a direct child named by its
-        // id.
-        return GameObject.Find(_tutorialRootPath + "/" +_id+"/"+goName).GetComponentInChildren<Text>();
+        // id. Transform.Find also sees the panels that HideAll made inactive.
+        return _transform.Find(_id+"/"+goName).GetComponentInChildren<Text>(true);
     }
     
     GameObject FindCurrentTutorialGO()
     {
-        return GameObject.Find(_tutorialRootPath+"/"+_id);
+        return _transform.Find(_id).gameObject;
     }
     
     void HideAll()

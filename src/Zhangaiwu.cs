@@ -9,7 +9,7 @@ public class Zhangaiwu : c2d_GameObj
     {
         SetToC2dInGame();
     }
-    protected virtual void OnJoint2DBreak()
+    protected virtual void OnJointBreak2D(Joint2D brokenJoint)
     {
         Joint2D joint = GetComponent<Joint2D>();
         // The joint's reaction force magnitude at the moment it broke is kept in force before the

@@ -1,5 +1,5 @@
 // Stand-in for Unity's 2D physics (UnityEngine), plain: gravity, drag and constraints, bodies that
-// stop resting on what they would overlap, joints that pin and carry weight, sleeping, overlaps.
+// stop resting on what they would overlap, joints that pin, carry weight and break, sleeping, overlaps.
 // No rotation, no springs, no pushing.
 using System;
 using System.Collections.Generic;
@@ -84,6 +84,15 @@ namespace UnityEngine
             }
             return n;
         }
+
+        public int OverlapCollider(ContactFilter2D filter, List<Collider2D> results)
+        {
+            var all = new Collider2D[Physics2D.Colliders().Count];
+            int n = OverlapCollider(filter, all);
+            results.Clear();
+            for (int i = 0; i < n; i++) results.Add(all[i]);
+            return n;
+        }
     }
 
     public class BoxCollider2D : Collider2D
@@ -157,7 +166,11 @@ namespace UnityEngine
                 if (go.activeInHierarchy) bodies.AddRange(go.GetComponents<Rigidbody2D>());
             foreach (var rb in bodies)
                 foreach (var j in rb.GetComponents<Joint2D>())
-                    if (j.reactionForce.magnitude > j.breakForce) Object.DestroyImmediate(j);
+                    if (j.reactionForce.magnitude > j.breakForce)
+                    {
+                        Engine.CallAll(j.gameObject, "OnJointBreak2D", j);
+                        Object.DestroyImmediate(j);
+                    }
             var colliders = Colliders();
             var now = new HashSet<Tuple<Collider2D, Collider2D>>();
             var contacts = new List<KeyValuePair<Tuple<Collider2D, Collider2D>, ContactPoint2D[]>>();

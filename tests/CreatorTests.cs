@@ -55,7 +55,7 @@ public class CreatorTests
         Assert.Equal(Color.red, ice.GetComponentInChildren<SpriteRenderer>().color);
         Assert.Equal(Color.white, Placed.GetChild(1).GetComponentInChildren<SpriteRenderer>().color);
         Assert.Equal(new[] { "angle", "mass", "isCtrlObj", "isDynamic", "type" }, Rows());
-        World.Run("type angle 30");
+        World.Run("type angle 30", "type angle -");
         Assert.Equal(30, ice.eulerAngles.z, 2);
         World.Run("pick type 1");
         Assert.Equal(new[] { "angle", "mass", "isCtrlObj", "isDynamic", "type", "Null(Clone)", "BreakForce" }, Rows());
@@ -64,6 +64,10 @@ public class CreatorTests
         World.Run("key Delete");
         Assert.Equal(1, Placed.childCount);
         Assert.Empty(Rows());
+        Place(9, "spring", 4, 2);
+        World.Run("tap spring(Clone)", "pick type 2", "type distance_sp -", "type distance_sp 1.5");
+        Assert.Equal(1.5f, Placed.GetChild(1).Find("move").localPosition.y);
+        Assert.Empty(World.Errors);
     }
 
     [Fact]
@@ -105,6 +109,19 @@ public class CreatorTests
         Assert.Equal("Creator", Engine.activeScene.name);
         Assert.Equal(3, Placed.childCount);
         Assert.Equal("0103", World.Get<InputField>("LevelID").text);
+    }
+
+    [Fact]
+    public void TestTakesBackADropOverAnItemOfAnyType()
+    {
+        World.Start("Creator");
+        World.Run("tap Snap");
+        Place(5, "ice", 0, 4);
+        World.Run("pick type 1");
+        Place(3, "block_4", 1, 3);
+        World.Run("tap isCtrlObj", "type LevelID 0109", "type BgID 01", "type BgMusicID main", "tap Save", "tap Test");
+        World.Run("drag block_4(Clone) 0 4", "wait 1");
+        Assert.Equal(5, World.Find("HangBlockPlace").transform.GetChild(0).position.y, 2);
     }
 
     [Fact]

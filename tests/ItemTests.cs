@@ -44,6 +44,11 @@ public class ItemTests
         World.Run("wait 2");
         Assert.Equal(-5, box.transform.position.y, 2);
         Assert.Null(World.Find("fangkuaisuipian(Clone)"));
+
+        var hung = AddItem("obstacle", 8, 3, dynamic: true);
+        hung.AddComponent<HingeJoint2D>().breakForce = 5;
+        World.Run("wait 0.1");
+        Assert.False(hung.activeSelf);
     }
 
     [Fact]

@@ -33,6 +33,10 @@ public class PartsTests
         var filter = (ICanvasRaycastFilter)mask;
         Assert.False(filter.IsRaycastLocationValid(new Vector2(120, 110), null));
         Assert.True(filter.IsRaycastLocationValid(new Vector2(10, 10), null));
+        var other = new GameObject("other", typeof(RectTransform)).GetComponent<RectTransform>();
+        other.SetParent(mask.transform, false);
+        mask.SetTarget(new List<RectTransform> { target, other });
+        Assert.Equal(new Vector3(0, 20), mask.mesh.verts[4].position);
         mask.SetTarget(null);
         Assert.Equal(4, mask.mesh.verts.Count);
         Assert.True(filter.IsRaycastLocationValid(new Vector2(120, 110), null));
@@ -112,6 +116,13 @@ public class PartsTests
         fog = Object.Instantiate(Resources.Load<GameObject>("HelpPrefab/fog"));
         World.Run("wait 0.14");
         Assert.Equal("3", fog.GetComponent<SpriteRenderer>().sprite.name);
+
+        var one = Object.Instantiate(Resources.Load<GameObject>("UIPrefab/UILoading"), World.Find("Canvas").transform).GetComponent<ImageAnima>();
+        one.isRandomFrames = true;
+        one.end = 1;
+        var run = System.Threading.Tasks.Task.Run(() => World.Run("wait 0.3"));
+        Assert.True(run.Wait(5000));
+        Assert.Equal("1", one.GetComponent<Image>().sprite.name);
     }
 
     [Fact]

@@ -134,7 +134,6 @@ public class StartSceneTests
         btn.Init(3, 203);
         Assert.True(btn.gameObject.activeSelf);
         Assert.Equal("Level3", btn.num.sprite.name);
-        btn.lastIndex = 3;
         btn.Init(0, 304);
         Assert.Equal("Level3", btn.num.sprite.name);
         World.Run("wait 1.1");

@@ -83,6 +83,13 @@ public class TutorialTests
         Assert.Empty(fired);
         for (int i = 0; i < 2; i++) mgr.Update();
         Assert.Single(fired);
+
+        var paused = mgr.Start(0.02f, () => fired.Add("paused"));
+        paused.Pause = true;
+        mgr.Update();
+        paused.Pause = false;
+        for (int i = 0; i < 2; i++) mgr.Update();
+        Assert.Equal("paused", fired[1]);
     }
 
     [Fact]

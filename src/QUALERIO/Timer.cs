@@ -54,9 +54,9 @@ namespace QUALERIO
         // 返回 true 说明已结束，可以删除
         public bool Update(float delta)
         {
-            // A paused or cleared timer reports done, so OneTimeTimerManager removes it at its
-            // next Update.
-            if (!isRunning_) return true;
+            // A cleared timer reports done, so OneTimeTimerManager removes it at its next Update;
+            // a paused one keeps its count down and waits.
+            if (!isRunning_) return countDown_ <= 0;
 
             countDown_ -= delta;
             // Overshoot also fires: 0.1 left with delta 0.25 fires this frame. Running is cleared

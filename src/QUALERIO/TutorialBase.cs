@@ -79,8 +79,8 @@ namespace QUALERIO
         }
         
         /// <summary>
-        /// Clones target under the tutorial root, keeping its world position by converting it into
-        /// the root's local space.
+        /// Clones target under the tutorial root, at its world position converted into the root's
+        /// local space and moved by the offsets.
         /// </summary>
         protected GameObject CopyObject(GameObject target, float offsetX, float offsetY)
         {
@@ -95,7 +95,7 @@ namespace QUALERIO
             tf.parent = tutorialTF;
             tf.localScale = targetTF.localScale;
             tf.localRotation = targetTF.localRotation;
-            tf.localPosition = tutorialTF.InverseTransformPoint(targetTF.position);
+            tf.localPosition = tutorialTF.InverseTransformPoint(targetTF.position) + new Vector3(offsetX, offsetY, 0);
             return go;
         }
 
