@@ -120,8 +120,9 @@ public class PartsTests
         var one = Object.Instantiate(Resources.Load<GameObject>("UIPrefab/UILoading"), World.Find("Canvas").transform).GetComponent<ImageAnima>();
         one.isRandomFrames = true;
         one.end = 1;
-        var run = System.Threading.Tasks.Task.Run(() => World.Run("wait 0.3"));
-        Assert.True(run.Wait(5000));
+        var run = new System.Threading.Thread(() => World.Run("wait 0.3")) { IsBackground = true };
+        run.Start();
+        Assert.True(run.Join(5000));
         Assert.Equal("1", one.GetComponent<Image>().sprite.name);
     }
 
