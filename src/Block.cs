@@ -45,22 +45,22 @@ public class Block : c2d_GameObj
 
     private Coroutine coroutine;
     private float shockTime;
-    float beginShackAngle = -90;
+    float beginShakeAngle = -90;
 
     private Vector3 dragBlockPos = Vector3.zero;
 
 
 
-    public void SetCollitionShock(SpriteRenderer sr)
+    public void SetCollisionShock(SpriteRenderer sr)
     {
         shockTime = Time.time;
-        StartCoroutine( CollitionShock(sr));
+        StartCoroutine( CollisionShock(sr));
     }
     /// <summary>
     /// Shakes the hit sprite vertically for 0.07 seconds with an amplitude that falls to zero, then
     /// restores its start position.
     /// </summary>
-    IEnumerator CollitionShock(SpriteRenderer sr )
+    IEnumerator CollisionShock(SpriteRenderer sr )
     {
         var cache = sr.transform.position;
         int i = 0;
@@ -69,7 +69,7 @@ public class Block : c2d_GameObj
             float t = Time.time -  shockTime;
             // Mathf.Sin takes radians, so the step of 80 gives an uneven jitter, not a smooth
             // wave.
-            sr.transform.position = new Vector3(sr.transform.position.x, cache.y + Mathf.Sin(beginShackAngle + i * 80) * (0.07f - t), sr.transform.position.z);
+            sr.transform.position = new Vector3(sr.transform.position.x, cache.y + Mathf.Sin(beginShakeAngle + i * 80) * (0.07f - t), sr.transform.position.z);
             i++;
             yield return new WaitForEndOfFrame();
         }
@@ -267,7 +267,7 @@ public class Block : c2d_GameObj
 
                 // A drop that overlaps a placed object is refused and the block returns to
                 // hanging.
-                if (IsContantOher())
+                if (IsContactOther())
                 {
                     ResetToBeginState();
                 }
@@ -295,7 +295,7 @@ public class Block : c2d_GameObj
             GameManager.I.magpie.gameObject.SetActive(false);
     }
 
-    bool IsContantOher()
+    bool IsContactOther()
     {
         int overLapCount = 0;
         foreach (var c in _dynamicColliderList)
@@ -323,7 +323,7 @@ public class Block : c2d_GameObj
         return false;
     }
 
-    void QuickEnabel(bool enable)
+    void QuickEnable(bool enable)
     {
         _qDrag.enabled = enable;
     }
@@ -360,7 +360,7 @@ public class Block : c2d_GameObj
                     bounds.Encapsulate(_dynamicColliderList[i].bounds);
                 }
 
-                GameManager.I.SetDragFlag(bounds, IsContantOher(), IsInRevertArea());
+                GameManager.I.SetDragFlag(bounds, IsContactOther(), IsInRevertArea());
                 break;
             case BlockState.DYNAMIC_STAR:
                 if (!_isDynamicMagpieEnd)
@@ -416,7 +416,7 @@ public class Block : c2d_GameObj
                 break;
             case BlockState.DYNAMIC_STAR:
                 _touchArea.enabled = false;
-                QuickEnabel(false);
+                QuickEnable(false);
                 _r2d.bodyType = RigidbodyType2D.Dynamic;
                 _r2d.drag = 1;
                 // Mass is zero while falling and restored one physics step after landing, in
@@ -535,7 +535,7 @@ public class Block : c2d_GameObj
                     }
                 }
 
-                SetCollitionShock( col.contacts[0].collider.GetComponentInChildren<SpriteRenderer>());
+                SetCollisionShock( col.contacts[0].collider.GetComponentInChildren<SpriteRenderer>());
                 break;
             case BlockState.DYNAMIC_MASSUP:
                 break;

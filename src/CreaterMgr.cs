@@ -80,18 +80,18 @@ using System;
 		Application.logMessageReceived += FileUtil.HandleLog;
 		I = this;
 
-		InitPrefabLIst ();
+		InitPrefabList ();
 	}
 
 	// Update is called once per frame
 	void Update ()
 	{
 		if (Input.GetKeyDown (KeyCode.Delete)) {
-			DeleteSelecitonItem ();
+			DeleteSelectionItem ();
 		}
 	}
 
-	void InitPrefabLIst ()
+	void InitPrefabList ()
 	{
 		// Preview indices refer to this order: block prefabs first, then background objects.
 		// LoadLevel matches by name and takes the first match, so names should be unique across
@@ -133,7 +133,7 @@ using System;
 		uiCreate.SetItemInfoListOnChange ();
 	}
 
-	public void DeleteSelecitonItem ()
+	public void DeleteSelectionItem ()
 	{
 		if (selectionObj == null) {
 			return;

@@ -17,7 +17,7 @@ public class CreatorTest : MonoBehaviour
     {
         // Any overlap reported by a link test greys out the overlapping objects, then the
         // coroutine blinks them back.
-        GameManager.I.linkTestSuccesAction = (overLapC2ds) =>
+        GameManager.I.linkTestSuccessAction = (overLapC2ds) =>
         {
             SetOverLapColor(overLapC2ds, new Color(0.8f, 0.8f, 0.8f, 1f));
         };

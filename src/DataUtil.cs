@@ -39,6 +39,6 @@ public class DataUtil
     /// </summary>
     public static void SaveLevelData(string levelId, string levelJson)
     {
-        FileUtil.Wirte(levelJson, GetLevelDataPathByCreator() + "/" + levelId + ".txt");
+        FileUtil.Write(levelJson, GetLevelDataPathByCreator() + "/" + levelId + ".txt");
     }
 }

@@ -5,7 +5,7 @@ public class FileUtil
     /// <summary>
     /// File.CreateText overwrites any existing file at the path.
     /// </summary>
-    public static void Wirte(string content, string path)
+    public static void Write(string content, string path)
     {
         StreamWriter sw = File.CreateText(path);
         sw.Write(content);

@@ -53,7 +53,7 @@ public class GameManager : MonoBehaviour
 
     //for test link
     public Coroutine coroutineByLink;
-    public UnityAction<List<Collider2D>> linkTestSuccesAction;
+    public UnityAction<List<Collider2D>> linkTestSuccessAction;
     public UnityAction<List<Collider2D>> linkTestFailAction;
 
     public delegate void OnStateBegin();
@@ -75,7 +75,7 @@ public class GameManager : MonoBehaviour
         allBlocks.Add(go);
     }
 
-    public void SetDragFlag(Bounds bounds, bool isContantOther, bool isInRevertArea)
+    public void SetDragFlag(Bounds bounds, bool isContactOther, bool isInRevertArea)
     {
         dragFlagRed.gameObject.SetActive(false);
         dragFlagBlue.gameObject.SetActive(false);
@@ -83,7 +83,7 @@ public class GameManager : MonoBehaviour
         if (isInRevertArea)
         {//回收状态
         }
-        else if (isContantOther)
+        else if (isContactOther)
         {//接触
             dragFlagRed.position = new Vector3(bounds.center.x, dragFlagRed.position.y, dragFlagRed.position.z);
             dragFlagRed.localScale = new Vector3(bounds.size.x / 3, dragFlagRed.localScale.y, dragFlagRed.localScale.z);
@@ -150,13 +150,13 @@ public class GameManager : MonoBehaviour
 
     public void CreatorTestLink()
     {
-        TesTLink();
+        TestLink();
     }
     /// <summary>
     /// Returns false when fewer than two platforms were loaded; colliders are grown only during the
     /// overlap search so touching pieces count as linked, then restored.
     /// </summary>
-    public bool TesTLink()
+    public bool TestLink()
     {
         if (niulangzhinvList.Count < 2)
         {
@@ -200,10 +200,10 @@ public class GameManager : MonoBehaviour
             if (overLapC2ds.Contains(b))
             { //找到
                 collider2DLink.Add(b);
-                if (linkTestSuccesAction != null)
+                if (linkTestSuccessAction != null)
                 {
-                    Debug.Log("linkTestSuccesAction");
-                    linkTestSuccesAction(collider2DLink);
+                    Debug.Log("linkTestSuccessAction");
+                    linkTestSuccessAction(collider2DLink);
                 }
                 return true;
             }
@@ -608,7 +608,7 @@ public class GameManager : MonoBehaviour
                 // Cleared first so a settled scene does not start the result flow again on later
                 // frames.
                 isCheckSleep = false;
-                if (TesTLink())
+                if (TestLink())
                 {
                     WorkFlow.I.SetStoreNextLevel();
                     PlayFly();

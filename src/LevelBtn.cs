@@ -13,7 +13,7 @@ public class LevelBtn : MonoBehaviour ,IPointerDownHandler ,IPointerUpHandler
     [HideInInspector]
     public int btnNum;
 
-    public UnityAction handelAnimationEnd;
+    public UnityAction handleAnimationEnd;
     /// <summary>
     /// -1 means no level is shown; Init picks an animation from the change between lastIndex and
     /// Index.
@@ -42,7 +42,7 @@ public class LevelBtn : MonoBehaviour ,IPointerDownHandler ,IPointerUpHandler
         }
         else
         {
-            PlayToNextCharpt(Index,levelname);
+            PlayToNextChapter(Index,levelname);
         }
         lastIndex = Index;
     }
@@ -102,7 +102,7 @@ public class LevelBtn : MonoBehaviour ,IPointerDownHandler ,IPointerUpHandler
     public void PlayToDisable()
     {
         // Hides the button only after the flip has finished, so the turn stays visible.
-        handelAnimationEnd = () =>
+        handleAnimationEnd = () =>
         {
             gameObject.SetActive(false);
         };
@@ -112,9 +112,9 @@ public class LevelBtn : MonoBehaviour ,IPointerDownHandler ,IPointerUpHandler
     /// <summary>
     /// Flips away, swaps in the new content while the button is edge-on, then flips back into view.
     /// </summary>
-    public void PlayToNextCharpt(int Index,int levelname)
+    public void PlayToNextChapter(int Index,int levelname)
     {
-        handelAnimationEnd = () =>
+        handleAnimationEnd = () =>
         {
             Set(Index,levelname);
             StartCoroutine(BtnAnimation(true));
@@ -154,24 +154,24 @@ public class LevelBtn : MonoBehaviour ,IPointerDownHandler ,IPointerUpHandler
     {
         transform.localEulerAngles = new Vector3(0, endIsView ? -90 : 0, 0);
         float sourceAngle = transform.localEulerAngles.y;
-        float detalAngle = 0;
-        while (detalAngle < 90)
+        float deltaAngle = 0;
+        while (deltaAngle < 90)
         {
             yield return new WaitForEndOfFrame();
-            detalAngle += Time.deltaTime * 90;
-            transform.localEulerAngles = new Vector3(0, sourceAngle + detalAngle, 0);
+            deltaAngle += Time.deltaTime * 90;
+            transform.localEulerAngles = new Vector3(0, sourceAngle + deltaAngle, 0);
         }
         // Snaps to the exact end angle, since the last step usually goes past 90.
         Vector3 angle = transform.localEulerAngles;
         angle.Set(0, endIsView ? 0 : 90, 0);
         transform.localEulerAngles = angle;
 
-        if (handelAnimationEnd != null)
+        if (handleAnimationEnd != null)
         {
-            handelAnimationEnd.Invoke();
+            handleAnimationEnd.Invoke();
             // The callback is cleared after one use, so later flips such as press feedback do not
             // run it again.
-            handelAnimationEnd = null;
+            handleAnimationEnd = null;
         }
     }
 }

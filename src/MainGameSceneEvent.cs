@@ -9,7 +9,7 @@ public class MainGameSceneEvent : MonoBehaviour
     {
         // These callbacks run from isLinkAtoB, so each link test opens the result window straight
         // away.
-        GameManager.I.linkTestSuccesAction = (c2ds) => {
+        GameManager.I.linkTestSuccessAction = (c2ds) => {
             UIMainGame.I.OpenResultWin(true);
         };
         GameManager.I.linkTestFailAction = (c2ds) => {

@@ -11,7 +11,7 @@ public class ReflectionTest : MonoBehaviour
 	void Start () {
 	    jsonT js = new jsonT();
         js.stringDict.Add("key","value");
-        FileUtil.Wirte(JsonUtility.ToJson(js), "jsonTest2.txt");
+        FileUtil.Write(JsonUtility.ToJson(js), "jsonTest2.txt");
         _enumerator = testEnumerator();
     }
     public  void ReflectionOutput(object obj)

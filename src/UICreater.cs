@@ -37,13 +37,13 @@ public class UICreater : MonoBehaviour
     /// <summary>
     /// Fields with these names never get a panel row.
     /// </summary>
-    string[] blackFiledList =
+    string[] blackFieldList =
     {           
         "itemName",
         "pos"
     };
 
-    public Dictionary<string, int> BlackFiledDict = new Dictionary<string, int>();
+    public Dictionary<string, int> BlackFieldDict = new Dictionary<string, int>();
 
     private void Awake()
     {
@@ -55,9 +55,9 @@ public class UICreater : MonoBehaviour
         togglePrefab = Resources.Load<GameObject>("CreateAbout/Creater_Toggle");
 
         nullPrefab = Resources.Load<GameObject>("CreateAbout/Null");
-        foreach (var item in blackFiledList)
+        foreach (var item in blackFieldList)
         {
-            BlackFiledDict.Add(item, 0);
+            BlackFieldDict.Add(item, 0);
         }
 
         ResetPreviewItems();
@@ -150,7 +150,7 @@ public class UICreater : MonoBehaviour
         foreach (var item in sbFields)
         {
             // Also applies to nested objects, because recursion reuses this dictionary.
-            if (BlackFiledDict.ContainsKey(item.Name))
+            if (BlackFieldDict.ContainsKey(item.Name))
             {
                 continue;
             }

@@ -161,7 +161,7 @@ public class MainGameTests
     public void LinkNeedsTwoPlatformsAndTheLastLevelStaysLast()
     {
         World.Start("MainGame");
-        Assert.False(GameManager.I.TesTLink());
+        Assert.False(GameManager.I.TestLink());
 
         Play("501", "tpq");
         Assert.True(WorkFlow.I.isEndLevel());
