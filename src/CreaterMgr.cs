@@ -156,8 +156,8 @@ using System;
 
 			// World position is stored, and LoadLevel restores it as world position.
 			temp.pos = item.position;
-			GameItemDataForJson gameItemDataGson = new GameItemDataForJson (temp);
-			list.Add (gameItemDataGson);
+			GameItemDataForJson itemForJson = new GameItemDataForJson (temp);
+			list.Add (itemForJson);
 		}
 
 		LevelData leveldata = new LevelData ();

@@ -7,12 +7,12 @@ public class DataUtil
     /// </summary>
     public static string GetLevelDataPathByCreator()
     {
-        string xmlPath = Application.dataPath;
-        xmlPath = xmlPath.Replace("Assets", "LevelData");
-        xmlPath = xmlPath.Replace("minigame_Data", "LevelData");
-        if (!System.IO.Directory.Exists(xmlPath))
-            System.IO.Directory.CreateDirectory(xmlPath);
-        return xmlPath;
+        string levelDataPath = Application.dataPath;
+        levelDataPath = levelDataPath.Replace("Assets", "LevelData");
+        levelDataPath = levelDataPath.Replace("minigame_Data", "LevelData");
+        if (!System.IO.Directory.Exists(levelDataPath))
+            System.IO.Directory.CreateDirectory(levelDataPath);
+        return levelDataPath;
     }
 
     public static LevelData LoadLevelDataOnCreator(int levelId)

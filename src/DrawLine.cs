@@ -22,29 +22,29 @@ public class DrawLine : MonoBehaviour
             return;
         }
         material.SetPass(0);
-        // GL.LoadOrtho uses 0..1 coordinates, so DrawLine1 divides screen pixels by the screen
-        // size.
+        // GL.LoadOrtho uses 0..1 coordinates, so DrawScreenLine divides screen pixels by the
+        // screen size.
         GL.LoadOrtho();
         GL.Begin(GL.LINES);
 
         for (int i = -7; i <= 7; i++)
         {
-            Vector3 v1000 = camera.WorldToScreenPoint(new Vector3(-13, i, 0));
-            Vector3 v_1000 = camera.WorldToScreenPoint(new Vector3(13, i, 0));
-            DrawLine1(v1000.x, v1000.y, v_1000.x, v_1000.y);
+            Vector3 left = camera.WorldToScreenPoint(new Vector3(-13, i, 0));
+            Vector3 right = camera.WorldToScreenPoint(new Vector3(13, i, 0));
+            DrawScreenLine(left.x, left.y, right.x, right.y);
         }
         for (int i = -13; i <= 13; i++)
         {
-            Vector3 v000100 = camera.WorldToScreenPoint(new Vector3(i, -7, 0));
-            Vector3 v00_100 = camera.WorldToScreenPoint(new Vector3(i, +7, 0));
-            DrawLine1(v000100.x, v000100.y, v00_100.x, v00_100.y);
+            Vector3 bottom = camera.WorldToScreenPoint(new Vector3(i, -7, 0));
+            Vector3 top = camera.WorldToScreenPoint(new Vector3(i, +7, 0));
+            DrawScreenLine(bottom.x, bottom.y, top.x, top.y);
         }
 
         GL.End();
     }
 
 
-    void DrawLine1(float x1, float y1, float x2, float y2)
+    void DrawScreenLine(float x1, float y1, float x2, float y2)
     {
 
         GL.Vertex(new Vector3(x1 / Screen.width, y1 / Screen.height, 0));

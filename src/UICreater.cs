@@ -28,7 +28,7 @@ public class UICreater : MonoBehaviour
     #endregion 
 
     GameObject dropDownPrefab;
-    GameObject inputFieldDownPrefab;
+    GameObject inputFieldPrefab;
     GameObject togglePrefab;
 
     GameObject nullPrefab;
@@ -51,7 +51,7 @@ public class UICreater : MonoBehaviour
         CreaterMgr.I.uiCreate = this;
 
         dropDownPrefab = Resources.Load<GameObject>("CreateAbout/Creater_Dropdown");
-        inputFieldDownPrefab = Resources.Load<GameObject>("CreateAbout/Creater_InputField");
+        inputFieldPrefab = Resources.Load<GameObject>("CreateAbout/Creater_InputField");
         togglePrefab = Resources.Load<GameObject>("CreateAbout/Creater_Toggle");
 
         nullPrefab = Resources.Load<GameObject>("CreateAbout/Null");
@@ -163,7 +163,7 @@ public class UICreater : MonoBehaviour
                 case "Single":
                 case "String":
                     //实例化上一个物体
-                    var input = Instantiate(inputFieldDownPrefab, itemInfoPanel.transform, false).GetComponent<Creater_InputField>();
+                    var input = Instantiate(inputFieldPrefab, itemInfoPanel.transform, false).GetComponent<Creater_InputField>();
                     input.name = item.Name;
                     input.title.text = item.Name;
 
@@ -333,16 +333,16 @@ public class createrTester
 {
     public int vint = 100;
 
-    public string caonima = "xxxx";
+    public string vstring = "xxxx";
 
-    public float f = 3.14159250f;
+    public float vfloat = 3.14159250f;
 
     public bool vbool = true;
 
     public UICreaterItem vUICreaterItem = UICreaterItem.Toggle;
 }
 
-public class xx : createrTester
+public class createrTesterDerived : createrTester
 {
     public int x = 100;
 

@@ -171,10 +171,9 @@ public class UIMainGame : MonoBehaviour
 
     }
 
-    private string FillRightZero(string str, int resultLength)
+    private string FillLeftZero(string str, int resultLength)
     {
-        // Pads on the left despite the name, for example "7" with length 3 gives "007"; longer
-        // input stays as it is.
+        // For example "7" with length 3 gives "007"; longer input stays as it is.
         int zeroCount = resultLength - str.Length;
         for (int i = 0; i < zeroCount; i++)
         {

@@ -289,11 +289,10 @@ public class UISelect : MonoBehaviour
 
         btnLeft.gameObject.SetActive(_btnLeft);
 
-        // This local shadows the field. It is the chapter reached by saved progress, while
-        // this.maxChapter is the last existing chapter.
-        int maxChapter = curLevel / 100;
+        // The chapter reached by saved progress, while maxChapter is the last existing chapter.
+        int progressChapter = curLevel / 100;
 
-        btnRight.interactable = curChapter < maxChapter;
+        btnRight.interactable = curChapter < progressChapter;
         btnRight.gameObject.SetActive(curChapter < this.maxChapter);
 
         StartCoroutine(SetSelectContent(curChapter));

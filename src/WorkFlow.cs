@@ -248,12 +248,12 @@ public class WorkFlow : MonoBehaviour
 
 
 
-        int randomIndex = 4;
+        int backgroundIndex = 4;
 
         // Needs at least five prefabs under BG.
-        var _BackgroundLevelObject = Instantiate(backgroundChildList[randomIndex], parent);
+        var backgroundLevelObject = Instantiate(backgroundChildList[backgroundIndex], parent);
 
-        _BackgroundLevelObject.transform.localPosition = Vector3.zero;
+        backgroundLevelObject.transform.localPosition = Vector3.zero;
 
 
     }
