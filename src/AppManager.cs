@@ -64,7 +64,6 @@ public class AppManager : MonoBehaviour
 
 	void InitUIRoot()
 	{
-        GameObject _uiRoot = null;
     }
 
 	#region 其他模块的初始化

@@ -38,8 +38,7 @@ public class ConfigTableTutorial : ConfigTableController<ConfigTableTutorial>
 		/// </summary>
 		public TTutorial GetConfigByID(string id)
 		{
-			var instance = GetDataByIndex(id.ToString(), ParseRow) as TTutorial;
-			return instance;
+			return GetDataByIndex(id, ParseRow) as TTutorial;
 		}
 			
 }

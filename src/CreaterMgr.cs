@@ -210,7 +210,7 @@ using System;
 			GameObject newItem = Instantiate (itemPrefab, objectsInGame.transform);
 			// On an active object AddComponent runs Awake at once, creating a fresh itemData. The
 			// saved data replaces it below.
-			CreateCustomObj newItemObj = newItem.AddComponent<CreateCustomObj> ();
+			newItem.AddComponent<CreateCustomObj> ();
 
 			//位置和角度
 			newItem.transform.position = gameItemData.pos;

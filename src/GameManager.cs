@@ -518,7 +518,7 @@ public class GameManager : MonoBehaviour
         {
             case GameObjType.Normal:
                 {
-                    var zhangaiwu = item.AddComponent<Zhangaiwu>();
+                    item.AddComponent<Zhangaiwu>();
                 }
                 break;
             case GameObjType.ForceBreak:

@@ -95,7 +95,7 @@ public class UICreater : MonoBehaviour
             _btnCreateItem.onClick.AddListener(
                 delegate ()
                 {
-                    var g = CreaterMgr.I.CreatPreviewItem(index, true);
+                    CreaterMgr.I.CreatPreviewItem(index, true);
                 }
             );
             _btnCreateItem.GetComponentInChildren<Text>().text = prefabList[index].name;
@@ -296,7 +296,7 @@ public class UICreater : MonoBehaviour
                         {
                             //实例化上一个物体
 
-                            var _go = Instantiate(nullPrefab, itemInfoPanel.transform, false);
+                            Instantiate(nullPrefab, itemInfoPanel.transform, false);
                             //再次传入数据.
                             CreatItemInfoList(item.GetValue(info), false);
 

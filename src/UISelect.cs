@@ -283,11 +283,7 @@ public class UISelect : MonoBehaviour
     {
         curChapter += isLeft ? -1 : 1;
 
-        var _btnLeft = false;
-
-        _btnLeft = (curChapter != 1);
-
-        btnLeft.gameObject.SetActive(_btnLeft);
+        btnLeft.gameObject.SetActive(curChapter != 1);
 
         // The chapter reached by saved progress, while maxChapter is the last existing chapter.
         int progressChapter = curLevel / 100;

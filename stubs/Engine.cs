@@ -452,6 +452,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get { return 0.02f; } }
         public static float fixedDeltaTime { get { return 0.02f; } }
-        public static float time { get { return Engine.frame * 0.02f; } }
+        public static float time { get { return Engine.frame * deltaTime; } }
     }
 }
