@@ -55,7 +55,7 @@ using System;
 	GameItemData _selectionGameItemData;
 	/// <summary>
 	/// Any change rebuilds the right panel. Setting null still calls RefreshItemData, which passes
-	/// null to CreatItemInfoList.
+	/// null to CreateItemInfoList.
 	/// </summary>
 	public GameItemData selectionGameItemData {
 		get {
@@ -105,7 +105,7 @@ using System;
 	/// isClean false keeps the current preview. This lets a dragged-out copy survive while a new
 	/// preview replaces it.
 	/// </summary>
-	public CreateCustomObj CreatPreviewItem (int index, bool isClean = true)
+	public CreateCustomObj CreatePreviewItem (int index, bool isClean = true)
 	{
 		if (isClean) {
 			Destroy (currentPreviewItem);
@@ -118,7 +118,7 @@ using System;
 
 		customObjInstance.DragStartHandle = delegate {
 			//拖拽出预览物体后，重新生成一个克隆物体用于下次克隆
-			CreaterMgr.I.CreatPreviewItem (index, false);
+			CreaterMgr.I.CreatePreviewItem (index, false);
 		};
 
 		return customObjInstance;
@@ -129,7 +129,7 @@ using System;
 	public void RefreshItemData ()
 	{
 		//可能会存在一定的性能影响
-		uiCreate.CreatItemInfoList (selectionGameItemData);
+		uiCreate.CreateItemInfoList (selectionGameItemData);
 		uiCreate.SetItemInfoListOnChange ();
 	}
 

@@ -30,7 +30,7 @@ public class ImageAnima : MonoBehaviour
 	    {
             base.transform.localEulerAngles = new Vector3(0,0,Random.Range(0, 360));
 
-            bool isUpSite = Random.Range(-1f, 1f) >= 0 ? true : false;
+            bool isUpsideDown = Random.Range(-1f, 1f) >= 0 ? true : false;
         }
 
 	}

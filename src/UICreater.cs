@@ -95,7 +95,7 @@ public class UICreater : MonoBehaviour
             _btnCreateItem.onClick.AddListener(
                 delegate ()
                 {
-                    CreaterMgr.I.CreatPreviewItem(index, true);
+                    CreaterMgr.I.CreatePreviewItem(index, true);
                 }
             );
             _btnCreateItem.GetComponentInChildren<Text>().text = prefabList[index].name;
@@ -123,7 +123,7 @@ public class UICreater : MonoBehaviour
     /// 创建属性列表 itemInfoPanel
     /// </summary>
     /// <param name="info"></param>
-    public void CreatItemInfoList(object info, bool isClean = true)
+    public void CreateItemInfoList(object info, bool isClean = true)
     {
         // Destroy is deferred to the end of the frame, so old rows are still children during this
         // frame.
@@ -298,7 +298,7 @@ public class UICreater : MonoBehaviour
 
                             Instantiate(nullPrefab, itemInfoPanel.transform, false);
                             //再次传入数据.
-                            CreatItemInfoList(item.GetValue(info), false);
+                            CreateItemInfoList(item.GetValue(info), false);
 
                         }
 

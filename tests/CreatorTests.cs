@@ -143,7 +143,7 @@ public class CreatorTests
     {
         World.Start("Creator");
         var ui = World.Get<UICreater>("Canvas");
-        ui.CreatItemInfoList(new createrTester());
+        ui.CreateItemInfoList(new createrTester());
         var panel = World.Find("ItemInfoPanel").transform;
         Assert.Equal(InputField.ContentType.IntegerNumber, panel.GetChild(0).GetComponentInChildren<InputField>().contentType);
         Assert.Equal("xxxx", panel.GetChild(1).GetComponentInChildren<InputField>().text);
@@ -159,7 +159,7 @@ public class CreatorTests
         data.SetGameType(GameObjType.Normal);
         data.SetGameType(GameObjType.SpringItem);
         Assert.Equal(4, data.gameItemData_SpringItem.hardness);
-        ui.CreatItemInfoList(data);
+        ui.CreateItemInfoList(data);
         World.Run("wait 0.02");
         Assert.Equal(new[] { "angle", "mass", "isCtrlObj", "isDynamic", "type", "Null(Clone)", "distance_sp", "hardness" }, Rows());
         World.Run("type hardness 2.5");
